@@ -74,21 +74,33 @@ namespace LORVIVIO.Base.Configuration
         /// </summary>
         private static readonly Regex _variable = new Regex(@"\$\((\w+)\)");
 
+        /// <summary>
+        /// Gets this branch as its own environment.
+        /// </summary>
         public IEnvironment Environment
         {
             get { return this; }
         }
 
+        /// <summary>
+        /// Gets this branch as its own project.
+        /// </summary>
         public IProject Project
         {
             get { return this; }
         }
 
+        /// <summary>
+        /// Gets the project's name, the variable <c>project</c>.
+        /// </summary>
         public string Name
         {
             get { return System.Environment.GetEnvironmentVariable("project"); }
         }
 
+        /// <summary>
+        /// Replaces each <c>$(name)</c> with the process environment variable of that name.
+        /// </summary>
         public string Subst(string value)
         {
             return _variable.Replace(

@@ -19,8 +19,14 @@ namespace LORVIVIO.ShortcutMenu.Tasks
             this.Guid = guid;
         }
 
+        /// <summary>
+        /// Gets the item's name, which may hold <c>$(name)</c> variables.
+        /// </summary>
         public string Name { get; private set; }
 
+        /// <summary>
+        /// Gets the item's guid, or <see cref="Guid.Empty"/>.
+        /// </summary>
         public Guid Guid { get; private set; }
     } // LORVIVIO.ShortcutMenu.Tasks.ShortcutItem {Class}
 
@@ -38,6 +44,9 @@ namespace LORVIVIO.ShortcutMenu.Tasks
             this.Items = items;
         }
 
+        /// <summary>
+        /// Gets the group's items in menu order.
+        /// </summary>
         public IList<IShortcutItem> Items { get; private set; }
     } // LORVIVIO.ShortcutMenu.Tasks.ShortcutItemGroup {Class}
 
