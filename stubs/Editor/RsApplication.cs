@@ -72,9 +72,9 @@ namespace LORVIVIO.Editor
     {
         #region Fields
         /// <summary>
-        /// The registered command line options, by name.
+        /// The names of the registered command line options.
         /// </summary>
-        private readonly Dictionary<string, string> _commandlineArgs = new Dictionary<string, string>();
+        private readonly HashSet<string> _commandlineArgs = new HashSet<string>();
 
         /// <summary>
         /// Private field for the <see cref="Log"/> property.
@@ -147,11 +147,12 @@ namespace LORVIVIO.Editor
 
         #region Protected Functions
         /// <summary>
-        /// Registers a <c>--name</c> option, to be read through <see cref="CommandLineOptions"/>.
+        /// Registers a <c>--name</c> option, to be read through <see cref="CommandLineOptions"/>; this
+        /// stand-in shows no help, so the help text is not kept.
         /// </summary>
         protected void RegisterCommandlineArg(string name, LongOption.ArgType argType, string help)
         {
-            _commandlineArgs[name] = help;
+            _commandlineArgs.Add(name);
         }
 
         /// <summary>
@@ -180,7 +181,7 @@ namespace LORVIVIO.Editor
         protected override void OnStartup(StartupEventArgs e)
         {
             this.CommandLineOptions = new CommandLineOptions(
-                e.Args.Where(arg => arg.StartsWith("--")).Select(arg => arg.Substring(2)).Where(_commandlineArgs.ContainsKey));
+                e.Args.Where(arg => arg.StartsWith("--")).Select(arg => arg.Substring(2)).Where(_commandlineArgs.Contains));
             Window window = this.CreateMainWindow();
             if (window != null)
             {
