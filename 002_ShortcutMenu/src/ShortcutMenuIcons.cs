@@ -94,9 +94,11 @@ namespace ShortcutMenu
                 UriKind.RelativeOrAbsolute);
 
             // Frozen so the bitmap can be used from any thread, such as balloons shown from
-            // dispatcher or service calls.
-            source = new BitmapImage(location);
-            source.Freeze();
+            // dispatcher or service calls; only the frozen bitmap is stored, as a reader that
+            // skips the lock takes whatever the field holds.
+            BitmapSource image = new BitmapImage(location);
+            image.Freeze();
+            source = image;
         }
     } // ShortcutMenu.ShortcutMenuIcons {Class}
 } // ShortcutMenu {Namespace}
