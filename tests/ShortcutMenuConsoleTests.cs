@@ -100,9 +100,13 @@ namespace ShortcutMenu.Tests
         [Fact]
         public void InvokeWithNothingListeningReportsTheConnectionErrorAndGoesOn()
         {
-            string output = RunConsole("invoke " + _knownGuid, "help invoke", "exit");
+            string output = RunConsole(
+                "invoke " + _knownGuid, "connect ::1", "invoke " + _knownGuid, "help invoke", "exit");
 
-            Assert.Contains("Error connecting to shortcut menu service.", output);
+            // Each failed connection, at an IPv6 address too, is one error and nothing escapes
+            // the command.
+            Assert.Equal(2, Regex.Matches(output, "Error connecting to shortcut menu service.").Count);
+            Assert.DoesNotContain("please contact", output);
             Assert.DoesNotContain("Item successfully invoked.", output);
             Assert.Contains("  invoke <GUID> Invokes", output);
         }

@@ -62,9 +62,9 @@ namespace LORVIVIO.ShortcutMenu.Console
             }
 
             // The port and service path are fixed. Only the host part follows the last successful
-            // connect, which starts as "localhost".
-            EndpointAddress address = new EndpointAddress(String.Format("net.tcp://{0}:7020/ShortcutMenuService.svc", 
-                this._hostName));
+            // connect, which starts as "localhost"; the builder puts an IPv6 address in brackets.
+            EndpointAddress address = new EndpointAddress(new UriBuilder("net.tcp",
+                this._hostName, 7020, "/ShortcutMenuService.svc").Uri);
             NetTcpBinding binding = new NetTcpBinding();
             ShortcutMenuClient client = null;
             try
@@ -94,8 +94,17 @@ namespace LORVIVIO.ShortcutMenu.Console
                 if (client != null)
                 {
                     // Close is also reached after a failed Open or a faulted call. Those failures
-                    // are logged and the command returns normally, so the console keeps running.
-                    client.Close();
+                    // are logged; Close would throw again, so only an opened client is closed and a
+                    // faulted one is aborted (one left Created by a failed Open holds no channel).
+                    // The command returns normally, so the console keeps running.
+                    if (client.State == CommunicationState.Opened)
+                    {
+                        client.Close();
+                    }
+                    else if (client.State == CommunicationState.Faulted)
+                    {
+                        client.Abort();
+                    }
                 }
             }
         }
@@ -120,8 +129,7 @@ namespace LORVIVIO.ShortcutMenu.Console
                 return;
             }
             
-            // The raw argument is stored unchanged. So an IPv6 address is later placed in the
-            // endpoint URI without brackets.
+            // The raw argument is stored unchanged; invoke puts an IPv6 address in brackets.
             this._hostName = arguments[0];
         }
     } // ShortcutMenuConsoleApp
