@@ -180,7 +180,7 @@ namespace ShortcutMenu
 
             // Add the exit command.
             RockstarCommandManager.AddCommandInstance(
-                SharedCommands.RockstarCommands.Exit, 0xFFFF, true, "Exit", new Guid("508E8C4F-ADDD-46A6-A430-8F84174D22F0"), _trayMenuId);
+                SharedCommands.RockstarCommands.Exit, ushort.MaxValue, true, "Exit", new Guid("508E8C4F-ADDD-46A6-A430-8F84174D22F0"), _trayMenuId);
 
             // May be null when the Bugstar registry value is absent; the balloon click handler
             // tolerates that because File.Exists returns false for null.
@@ -308,7 +308,7 @@ namespace ShortcutMenu
             // so it runs only from the menu.
             SharedCommands.RockstarCommands.Exit.InputGestures.Clear();
 
-            // Load the shortcut menu configuration filehrw.
+            // Load the shortcut menu configuration file.
             _shortcutMenuRoot = this.ParseShortcutMenuConfigFile();
             this.CreateItemLookup();
             this.UpdateCommandInstances();
@@ -546,7 +546,7 @@ namespace ShortcutMenu
             // Bugstar warning.
             _taskbarIcon.ShowCustomBalloon(balloon, PopupAnimation.Slide, null);
 
-            // Priority MaxValue - 1 puts Restart just before Exit (priority 0xFFFF) at the end of
+            // Priority MaxValue - 1 puts Restart just before Exit (priority MaxValue) at the end of
             // the tray menu.
             RockstarCommandManager.AddCommandInstance(
                 _restartRoutedCommand, ushort.MaxValue - 1, true,
