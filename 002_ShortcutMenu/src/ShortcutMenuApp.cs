@@ -420,10 +420,9 @@ namespace ShortcutMenu
 
             // Split the result on comma's as bat files registry key is of the form
             // <Main Icon Path>,-<Icon Resource Number Or Something>
-            char[] splitter = new char[] { ',' };
             // A value of "\"C:\\x\\Bugstar.exe\",-1" becomes C:\x\Bugstar.exe: text before the
             // first comma, with quotes removed.
-            return result.Split(splitter)[0].Replace("\"", "");
+            return result.Split(',')[0].Replace("\"", "");
         }
 
         /// <summary>
